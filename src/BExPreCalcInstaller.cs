@@ -45,7 +45,7 @@ internal class BExPreCalcInstaller
                     0x10,  //Service type
                     0x3, // Start type
                     1,  //Error control type
-                    iPath,  //Service Path name
+                    "\"" + iPath + "\"",  //Service Path name, quoted so that a space in it cannot split it
                     null,  //LoadOrderGroup
                     0, //dwTagId
                     null,  //Dependencies
@@ -64,9 +64,11 @@ internal class BExPreCalcInstaller
                 // start failure makes the method return false even though the service stays
                 // registered.
                 int retVal = StartService(SHandle, 0, null);
+                CloseServiceHandle(SHandle);
 
                 if (retVal == 0)
                 {
+                    CloseServiceHandle(SCMHandle);
                     result = false;
                     return result;
                 }
@@ -123,6 +125,7 @@ internal class BExPreCalcInstaller
             if (schService.ToInt32() != 0)
             {
                 retVal = DeleteService(schService);
+                CloseServiceHandle(schService);
                 // Waits one minute whatever the outcome, so every uninstall that reaches this
                 // point takes at least 60 seconds.
                 System.Threading.Thread.Sleep(60000);
@@ -139,6 +142,7 @@ internal class BExPreCalcInstaller
             }
             else
             {
+                CloseServiceHandle(schSCManager);
                 return false;
             }
         }

@@ -9,7 +9,7 @@ ln -sf libadvapi32.so stubs/bin/libAdvapi32.so
 export LD_LIBRARY_PATH=$PWD/stubs/bin MONO_PATH=$PWD/stubs/bin
 exe=$PWD/src/bin/Debug/net48/BExPrecServiceInstaller.exe
 tab=$'\t'
-installed="SAPBWPrecalculationService${tab}SAP BW Precalculation Service 7.0${tab}16${tab}3${tab}1${tab}*/net48\\\\BExPreCalcWindowsService.exe${tab}running"
+installed="SAPBWPrecalculationService${tab}SAP BW Precalculation Service 7.0${tab}16${tab}3${tab}1${tab}\"*/net48\\\\BExPreCalcWindowsService.exe\"${tab}running"
 passed=0 failed=0
 
 fresh() { export SCM_DATABASE=$(mktemp -d)/services.db; }
@@ -22,6 +22,9 @@ fresh; run
 check "install records the service, running" '[[ $(cat "$SCM_DATABASE") == $installed ]]'
 cp "$SCM_DATABASE" "$SCM_DATABASE.before"; run
 check "a second install leaves the database as it was" 'cmp -s "$SCM_DATABASE" "$SCM_DATABASE.before"'
+
+fresh; dir="${SCM_DATABASE%/*}/Program Files"; mkdir "$dir"; cp "$exe" "$dir"; exe="$dir/${exe##*/}" run
+check "a folder with a space: the path is quoted whole" '[[ $(cut -f6 "$SCM_DATABASE") == \"*"/Program Files\\BExPreCalcWindowsService.exe\"" ]]'
 
 fresh; run uninstall install
 check "the last argument counts" '[[ $(cat "$SCM_DATABASE") == $installed ]]'

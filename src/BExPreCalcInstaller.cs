@@ -27,7 +27,6 @@ internal class BExPreCalcInstaller
     static extern internal int GetLastError();
     internal bool InstallService(string iPath, string iName, string iDispName)
     {
-        bool result;
         try
         {
             // Passing null for machine and database opens the local active services database.
@@ -57,8 +56,7 @@ internal class BExPreCalcInstaller
                 if (SHandle.ToInt32() == 0)
                 {
                     CloseServiceHandle(SCMHandle);
-                    result = false;
-                    return result;
+                    return false;
                 }
                 // Starting right away means a successful install leaves the service running; a
                 // start failure makes the method return false even though the service stays
@@ -69,30 +67,25 @@ internal class BExPreCalcInstaller
                 if (retVal == 0)
                 {
                     CloseServiceHandle(SCMHandle);
-                    result = false;
-                    return result;
+                    return false;
                 }
                 CloseServiceHandle(SCMHandle);
-                result = true;
+                return true;
             }
             else
             {
-                result = false;
+                return false;
             }
         }
         catch (Exception exc)
         {
             ProjectData.SetProjectError(exc);
-            Exception e = exc;
-            throw e;
+            throw exc;
         }
-
-        return result;
     }
     public bool UnInstallService(string iName)
     {
         System.ServiceProcess.ServiceController oservicecon;
-        int num = 0;
         oservicecon = new System.ServiceProcess.ServiceController();
         int retVal;
         string status;
@@ -114,7 +107,6 @@ internal class BExPreCalcInstaller
         catch (Exception e)
         {
             ProjectData.SetProjectError(e);
-            Exception ex = e;
             ProjectData.ClearProjectError();
         }
 

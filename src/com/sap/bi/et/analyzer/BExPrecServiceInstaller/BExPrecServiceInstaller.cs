@@ -19,8 +19,7 @@ namespace com.sap.bi.et.analyzer.BExPrecServiceInstaller
 			// The install or uninstall outcome is discarded, so the process always exits with code
 			// 0.
 			PreCalculationInstaller(iCmdArgs);
-			int result = default;
-			return result;
+			return 0;
 		}
 		
 		/// <summary>
@@ -47,9 +46,8 @@ namespace com.sap.bi.et.analyzer.BExPrecServiceInstaller
 			//Get Command Line arguments
 			if (iCmdArgs.Length > 0)
 			{
-				int loopTo = Information.UBound(iCmdArgs, 1);
 				// Only the last argument counts; any earlier ones are overwritten.
-				for (num = 0; num <= loopTo; num++)
+				for (num = 0; num <= Information.UBound(iCmdArgs, 1); num++)
 					strAction = iCmdArgs[num].ToUpper();
 			}
 			// Case-insensitive in effect because the argument was upper-cased; anything other than

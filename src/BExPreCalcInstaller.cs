@@ -12,7 +12,7 @@ using System;
 internal class BExPreCalcInstaller
 {
     [DllImport("advapi32.dll", EntryPoint = "OpenSCManager")]
-    static extern internal IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int scParameter);
+    static extern internal IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int dwDesiredAccess);
     [DllImport("Advapi32.dll", EntryPoint = "CreateService")]
     static extern internal IntPtr CreateService(IntPtr SC_HANDLE, string lpSvcName, string lpDisplayName, int dwDesiredAccess, int dwServiceType, int dwStartType, int dwErrorControl, string lpPathName, string lpLoadOrderGroup, int lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword);
     [DllImport("advapi32.dll", EntryPoint = "CloseServiceHandle")]
@@ -20,7 +20,7 @@ internal class BExPreCalcInstaller
     [DllImport("advapi32.dll", EntryPoint = "StartService")]
     static extern internal int StartService(IntPtr SVHANDLE, int dwNumServiceArgs, string lpServiceArgVectors);
     [DllImport("advapi32.dll", EntryPoint = "OpenService")]
-    static extern internal IntPtr OpenService(IntPtr SCHANDLE, string lpSvcName, int dwNumServiceArgs);
+    static extern internal IntPtr OpenService(IntPtr SCHANDLE, string lpSvcName, int dwDesiredAccess);
     [DllImport("advapi32.dll", EntryPoint = "DeleteService")]
     static extern internal int DeleteService(IntPtr SVHANDLE);
     [DllImport("kernel32.dll", EntryPoint = "GetLastError")]

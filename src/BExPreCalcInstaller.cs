@@ -13,7 +13,7 @@ internal class BExPreCalcInstaller
 {
     [DllImport("advapi32.dll", EntryPoint = "OpenSCManager")]
     static extern internal IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int dwDesiredAccess);
-    [DllImport("Advapi32.dll", EntryPoint = "CreateService")]
+    [DllImport("advapi32.dll", EntryPoint = "CreateService")]
     static extern internal IntPtr CreateService(IntPtr SC_HANDLE, string lpSvcName, string lpDisplayName, int dwDesiredAccess, int dwServiceType, int dwStartType, int dwErrorControl, string lpPathName, string lpLoadOrderGroup, int lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword);
     [DllImport("advapi32.dll", EntryPoint = "CloseServiceHandle")]
     static extern internal void CloseServiceHandle(IntPtr SCHANDLE);

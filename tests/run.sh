@@ -5,7 +5,6 @@ set -u
 cd "$(dirname "$0")/.."
 dotnet build -v q src >/dev/null && dotnet build -v q stubs >/dev/null || exit 1
 gcc -shared -fPIC -Wall -o stubs/bin/libadvapi32.so stubs/advapi32.c || exit 1
-ln -sf libadvapi32.so stubs/bin/libAdvapi32.so
 export LD_LIBRARY_PATH=$PWD/stubs/bin MONO_PATH=$PWD/stubs/bin
 exe=$PWD/src/bin/Debug/net48/BExPrecServiceInstaller.exe
 tab=$'\t'

@@ -15,7 +15,7 @@ namespace System.ServiceProcess
     public class ServiceController
     {
         [DllImport("advapi32.dll")]
-        static extern IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int scParameter);
+        static extern IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int dwDesiredAccess);
         [DllImport("advapi32.dll")]
         static extern IntPtr OpenService(IntPtr SCHANDLE, string lpSvcName, int dwDesiredAccess);
         [DllImport("advapi32.dll")]
